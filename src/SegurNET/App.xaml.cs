@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SegurNET
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -10,14 +10,9 @@ namespace TELROLIAFileControL
     public interface _NSFile
     {
 
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027105)]
-        int BookMark
-        {
-            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
-            [DispId(1745027105)]
-            [param: In, Out]
-            set;
-        }
+        void set_BookMark([In, Out] ref int BookMark);
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1610809432)]
@@ -25,7 +20,7 @@ namespace TELROLIAFileControL
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(1745027097)]
         [return: MarshalAs(UnmanagedType.Struct)]
-        object get_KField([In, Out] ref short FieldNo, [In, Out, Optional, DefaultParameterValue((short)0)] ref short Offset);
+        dynamic get_KField([In, Out] ref short FieldNo, [In, Out, Optional, DefaultParameterValue((short)0)] ref short Offset);
 
 
 

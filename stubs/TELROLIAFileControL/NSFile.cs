@@ -27,8 +27,7 @@ namespace TELROLIAFileControL
         /// </summary>
         public int OpenFile(ref string FileName, ref string TableDirectory)
         {
-            registros.Clear();
-            registro = new string[0];
+            CloseDB();
             if (!File.Exists(FileName))
             {
                 return -1;

@@ -4,7 +4,6 @@
  * fields numbered from 1. Copia reads record <company number> of c0001<code>.nsd: field 49 is "1"
  * when copies carry a password, and field 50 is that password.
  */
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;

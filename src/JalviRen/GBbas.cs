@@ -136,6 +136,7 @@ namespace JalviRen
                 {
                     var tt = oMyRegistry.GetValue(keyReg);
                     if (tt != null) ret = tt.ToString();
+                    oMyRegistry.Close();
                 }
             }
             catch { }
@@ -153,6 +154,7 @@ namespace JalviRen
                 if (oMyRegistry != null)
                 {
                     oMyRegistry.SetValue(keyReg, value);
+                    oMyRegistry.Close();
                 }
             }
             catch { }

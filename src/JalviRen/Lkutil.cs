@@ -184,9 +184,10 @@ namespace JalviRen
                 //tipo - 80 es decimales
                 int decimales = tipo - 80;
                 // Only reached for types 80–89, since every switch case returns. The checks run in
-                // order: a second '.' or '-' is refused. Then digits are let through, and so is
-                // '.' when decimales is above 0. Control keys such as backspace and separator
-                // characters such as space also go through.
+                // order: a second '.' or '-' is refused. Then digits are let through, unless typed
+                // after a point that already has decimales digits, and so is '.' when decimales is
+                // above 0. Control keys such as backspace and separator characters such as space
+                // also go through.
                 char ldkeyc = keychar;
                 var resultado = true;
                 var lkeya = keyascii;
@@ -205,7 +206,10 @@ namespace JalviRen
 
                 if (lnumeros.Contains(lkeya))
                 {
-                    return false;
+                    // A digit typed after the point is refused once it holds decimales digits.
+                    var lpunto = vtittext.IndexOf(".");
+                    return lpunto > -1 && ((TextBox)ctrl).SelectionStart > lpunto
+                           && vtittext.Length - lpunto - 1 - ((TextBox)ctrl).SelectionLength >= decimales;
                 }
 
                 // For type 80 decimales is 0, so '.' falls through to the end and is refused.

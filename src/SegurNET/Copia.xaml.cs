@@ -201,7 +201,7 @@ namespace SegurNET
                     numSel = item.Name.Substring(0, 2);
                     listEmpSel.Add(numSel);
                 }
-                if (cansel > 1)
+                if (cansel > 1 && item.IsSelected)
                 {
                     namefile = "Copia Multiempresa " + item.Name.Trim();
                 }
@@ -227,7 +227,8 @@ namespace SegurNET
                 ficheros = Directory.GetFiles(carpetadatos);
                 carpetadatos = automaticSegur.Folderorigen + "\\list";
                 ficheroslist = Directory.GetFiles(carpetadatos);
-                folder = automaticSegur.Folderdestino + "\\tmp";
+                folder = automaticSegur.Folderdestino + "\\tmp\\";
+                Directory.CreateDirectory(folder);
                 namefile = automaticSegur.NameCopy;
 
                 try
@@ -246,6 +247,7 @@ namespace SegurNET
                 {
                     File.WriteAllText(automaticSegur.Folderorigen + "\\" + automaticSegur.nameFileLog, automaticSegur.errorLog);
                     System.Windows.Application.Current.Shutdown();
+                    return;
                 }
             }
 
@@ -296,7 +298,7 @@ namespace SegurNET
                                         AddFile = true;
                                         break;
                                     }
-                                    if (!AddFile && GetCoincideFichero(archivos, item + ".*nsw"))
+                                    if (!AddFile && GetCoincideFichero(archivos, item + ".nsw"))
                                     {
                                         newzip.AddFile(archivos);
                                         AddFile = true;
@@ -397,7 +399,7 @@ namespace SegurNET
                     System.Windows.MessageBox.Show(erroreszip, "Nota", MessageBoxButton.OK, MessageBoxImage.Information);
                     if (!GB.HayError)
                     {
-                        GBbas.SaveRegistry("BackupResult", "0", "Settings");
+                        GBbas.SaveRegistry("BackupResult", "100", "Settings");
                         System.Windows.Application.Current.Shutdown();
                     }
                 }

@@ -2,8 +2,8 @@
  * Main window that hosts the copy and restore pages in a frame and switches between them from a
  * side menu. At construction it asks a COM-created Util object for the company's folders and name
  * and stores them in GB. Only then are the pages created, and they are kept and reused on every
- * menu choice. On closing, it makes sure BackupResult in the registry reads 0 unless a restore
- * already set it to 100.
+ * menu choice. On closing, it makes sure BackupResult in the registry reads 0 unless a copy or
+ * restore already set it to 100.
  */
 using JalviRen;
 using NSGUTIL;

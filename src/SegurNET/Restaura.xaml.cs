@@ -109,6 +109,11 @@ namespace SegurNET
                                 }
                                 foreach (ZipEntry entry in zip)
                                 {
+                                    // Folder entries have no file of their own to write.
+                                    if (entry.IsDirectory)
+                                    {
+                                        continue;
+                                    }
                                     string nombrecomp = entry.FileName.ToLower();
                                     string namefile2 = entry.FileName;
                                     string folderdestino = carpetadatos;
@@ -167,12 +172,19 @@ namespace SegurNET
                                         double dd = (((double)filestozip / (double)cantfiles) * 100);
                                         BarTotal = (int)dd;
 
-                                        // FileMode.Create replaces any existing file of that name.
-                                        System.IO.FileStream zipt =
-                                            new System.IO.FileStream(folderdestino + @"\" + namefile2,
-                                                                     System.IO.FileMode.Create);
-                                        entry.Extract(zipt);
-                                        zipt.Close();
+                                        // The entry is extracted into memory first, so a wrong
+                                        // password or a damaged entry leaves the existing file
+                                        // as it was; FileMode.Create then replaces it.
+                                        using (MemoryStream datos = new MemoryStream())
+                                        {
+                                            entry.Extract(datos);
+                                            using (System.IO.FileStream zipt =
+                                                new System.IO.FileStream(folderdestino + @"\" + namefile2,
+                                                                         System.IO.FileMode.Create))
+                                            {
+                                                datos.WriteTo(zipt);
+                                            }
+                                        }
                                     }
                                     if (GB.HayError)
                                     {

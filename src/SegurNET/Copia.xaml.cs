@@ -19,7 +19,7 @@ using System.Windows.Forms;
 namespace SegurNET
 {
     /// <summary>
-    /// Lógica de interacción para pcopiar.xaml
+    /// Lógica de interacción para Copia.xaml
     /// </summary>
     public partial class Copia : Page
     {

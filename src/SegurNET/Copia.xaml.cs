@@ -62,17 +62,14 @@ namespace SegurNET
             util.LocalizaEMpresa(0, ref direcorigen, ref direxor, ref comun, ref namemult);
             GB.Direc = direcorigen; GB.Comun = comun; GB.Direx = direxor; GB.Namem = namemult;
             GetNombreEmpresas();
-            string lblname1 = "", lblname2 = "";
-            lblname1 = GBbas.ReadRegistry("Backup", "Settings");
-            clFolder.Text = lblname1;
+            clFolder.Text = GBbas.ReadRegistry("Backup", "Settings");
             //usuario de copias
             NSFile file = new NSFile();
             file.OpenFile(GB.Direc + "\\c0001" + GB.Comun + ".nsd", GB.Direc);
             file.Filter("");
             file.set_BookMark(Convert.ToInt32(GB.Comun));
-            string ChechkUserCopy = "";
-            ChechkUserCopy = file.get_KField(49);
-            if (ChechkUserCopy.Trim().Equals("1"))
+            string CheckUserCopy = file.get_KField(49);
+            if (CheckUserCopy.Trim().Equals("1"))
             {
                 Pass = file.get_KField(50).Trim();
             }
@@ -83,7 +80,7 @@ namespace SegurNET
             file.CloseDB();
 
             BarraP.Maximum = 100;
-            Reloj.Tick += Reloj_Tick1;
+            Reloj.Tick += Reloj_Tick;
             Reloj.Interval = TimeSpan.FromSeconds(0.2);
 
             if (LeerCommand() == 1)
@@ -95,22 +92,21 @@ namespace SegurNET
         private int LeerCommand()
         {
             string[] CommandLineArg = Environment.GetCommandLineArgs();
-            int length1 = CommandLineArg.Count();
-            string empresa = "", folderordingen = "", folderdestino = "";
+            string empresa = "", folderorigen = "", folderdestino = "";
             foreach (String arg in CommandLineArg)
             {
-                string chekstr = arg.Trim().ToLower();
-                if (chekstr.Contains("comun="))
+                string checkstr = arg.Trim().ToLower();
+                if (checkstr.Contains("comun="))
                 {
-                    empresa = chekstr.Replace("comun=", "");
+                    empresa = checkstr.Replace("comun=", "");
                 }
-                if (chekstr.Contains("folderor="))
+                if (checkstr.Contains("folderor="))
                 {
-                    folderordingen = chekstr.Replace("folderor=", "");
+                    folderorigen = checkstr.Replace("folderor=", "");
                 }
-                if (chekstr.Contains("folderdt="))
+                if (checkstr.Contains("folderdt="))
                 {
-                    folderdestino = chekstr.Replace("folderdt=", "");
+                    folderdestino = checkstr.Replace("folderdt=", "");
                 }
 
             }
@@ -120,7 +116,7 @@ namespace SegurNET
                 string dayweek = Microsoft.VisualBasic.DateAndTime.Now.DayOfWeek.ToString();
                 automaticSegur.ISautomatic = true;
                 automaticSegur.NameCopy = "AutoBackup_Empresa_" + empresa + "_" + dayweek;
-                automaticSegur.Folderorigen = folderordingen;
+                automaticSegur.Folderorigen = folderorigen;
                 automaticSegur.Folderdestino = folderdestino;
                 automaticSegur.NumEmpresa = empresa;
 
@@ -129,7 +125,7 @@ namespace SegurNET
             return 0;
         }
 
-        private void Reloj_Tick1(object sender, EventArgs e)
+        private void Reloj_Tick(object sender, EventArgs e)
         {
             BarraP.Value = BarTotal;
         }
@@ -146,13 +142,13 @@ namespace SegurNET
         private void GetNombreEmpresas()
         {
             DirectoryInfo dir = new DirectoryInfo(GB.Direc);
-            foreach (FileInfo archivos in dir.GetFiles("*.gnt"))
+            foreach (FileInfo archivo in dir.GetFiles("*.gnt"))
             {
                 try
                 {
                     Encoding encoding = Encoding.GetEncoding("ISO-8859-1");
-                    string str = File.ReadAllText(archivos.FullName, encoding);
-                    string comun = archivos.Name.Substring(5, 2);
+                    string str = File.ReadAllText(archivo.FullName, encoding);
+                    string comun = archivo.Name.Substring(5, 2);
                     bool selenum = false;
                     if (comun.Equals(GB.Comun))
                     {
@@ -281,32 +277,32 @@ namespace SegurNET
                             {
                                 newzip.Password = Pass;
                             }
-                            foreach (string archivos in ficheros)
+                            foreach (string archivo in ficheros)
                             {
                                 bool AddFile = false;
                                 foreach (string item in listEmpSel)
                                 {
-                                    if (!AddFile && GetCoincideFichero(archivos, item + ".nsc"))
+                                    if (!AddFile && GetCoincideFichero(archivo, item + ".nsc"))
                                     {
-                                        newzip.AddFile(archivos);
+                                        newzip.AddFile(archivo);
                                         AddFile = true;
                                         break;
                                     }
-                                    if (!AddFile && GetCoincideFichero(archivos, item + ".nsd"))
+                                    if (!AddFile && GetCoincideFichero(archivo, item + ".nsd"))
                                     {
-                                        newzip.AddFile(archivos);
+                                        newzip.AddFile(archivo);
                                         AddFile = true;
                                         break;
                                     }
-                                    if (!AddFile && GetCoincideFichero(archivos, item + ".nsw"))
+                                    if (!AddFile && GetCoincideFichero(archivo, item + ".nsw"))
                                     {
-                                        newzip.AddFile(archivos);
+                                        newzip.AddFile(archivo);
                                         AddFile = true;
                                         break;
                                     }
-                                    if (!AddFile && GetCoincideFichero(archivos, "total" + item))
+                                    if (!AddFile && GetCoincideFichero(archivo, "total" + item))
                                     {
-                                        newzip.AddFile(archivos);
+                                        newzip.AddFile(archivo);
                                         AddFile = true;
                                         break;
                                     }
@@ -314,65 +310,65 @@ namespace SegurNET
                                 }
 
                                 //ficheros genericos
-                                if (!AddFile && GetCoincideFichero(archivos, ".nsa"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".nsa"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".con"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".con"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".ini"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".ini"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".jpg"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".jpg"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".bmp"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".bmp"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".hed"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".hed"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, ".pan"))
+                                if (!AddFile && GetCoincideFichero(archivo, ".pan"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, "list.dat"))
+                                if (!AddFile && GetCoincideFichero(archivo, "list.dat"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
-                                if (!AddFile && GetCoincideFichero(archivos, "version"))
+                                if (!AddFile && GetCoincideFichero(archivo, "version"))
                                 {
-                                    newzip.AddFile(archivos);
+                                    newzip.AddFile(archivo);
                                     AddFile = true;
                                 }
                             }
 
-                            foreach (string archivoslist in ficheroslist)
+                            foreach (string archivolist in ficheroslist)
                             {
-                                newzip.AddFile(archivoslist);
+                                newzip.AddFile(archivolist);
                             }
 
                             newzip.SaveProgress += this.SaveProgress;
                             newzip.Save(folder + namefile);
                         }
                     }
-                    catch (Exception i4)
+                    catch (Exception ex)
                     {
-                        erroreszip = "Error al comprimir. " + i4.Message;
+                        erroreszip = "Error al comprimir. " + ex.Message;
                         GB.HayError = true;
                     }
                 });
@@ -424,8 +420,8 @@ namespace SegurNET
                 BarMax = e.EntriesTotal;
                 totfiles = BarMax;
                 sumfiles++;
-                Double ProgressBar = ((Double)sumfiles / (Double)BarMax) * 100;
-                BarTotal = (int)ProgressBar;
+                Double porcentaje = (Double)sumfiles / BarMax * 100;
+                BarTotal = (int)porcentaje;
             }
         }
 

@@ -29,12 +29,12 @@ namespace SegurNET
         {
             // SetRestaurarCopia starts and stops the timer. Every 0.2 s it shows BarTotal, which
             // holds a percentage, hence Maximum 100.
-            Reloj.Tick += Reloj_Tick1;
+            Reloj.Tick += Reloj_Tick;
             Reloj.Interval = TimeSpan.FromSeconds(0.2);
             BarraP.Maximum = 100;
         }
 
-        private void Reloj_Tick1(object sender, EventArgs e)
+        private void Reloj_Tick(object sender, EventArgs e)
         {
             BarraP.Value = BarTotal;
         }
@@ -70,7 +70,6 @@ namespace SegurNET
 
             if (namefile.Length > 0)
             {
-                DateTime hora = DateTime.Now;
                 spinRueda.Visibility = Visibility.Visible;
                 spinRueda.Spin = true;
                 PanelAviso.Opacity = 0.4;
@@ -169,8 +168,8 @@ namespace SegurNET
                                         filestozip++;
                                         // Percentage of entries written, against the count from
                                         // pass 0: the third of four entries gives 75.
-                                        double dd = (((double)filestozip / (double)cantfiles) * 100);
-                                        BarTotal = (int)dd;
+                                        double porcentaje = (double)filestozip / cantfiles * 100;
+                                        BarTotal = (int)porcentaje;
 
                                         // The entry is extracted into memory first, so a wrong
                                         // password or a damaged entry leaves the existing file

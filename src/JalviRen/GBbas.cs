@@ -134,8 +134,8 @@ namespace JalviRen
                 RegistryKey oMyRegistry = Registry.CurrentUser.OpenSubKey("SOFTWARE\\TELROLIA\\ContaNet_Gestion\\" + folderReg);
                 if (oMyRegistry != null)
                 {
-                    var tt = oMyRegistry.GetValue(keyReg);
-                    if (tt != null) ret = tt.ToString();
+                    var valor = oMyRegistry.GetValue(keyReg);
+                    if (valor != null) ret = valor.ToString();
                     oMyRegistry.Close();
                 }
             }
@@ -145,7 +145,6 @@ namespace JalviRen
 
         public static void SaveRegistry(string keyReg = "", string value = "", string folderReg = "Settings")
         {
-            string ret = "";
             try
             {
                 // Opened writable; if the subkey does not exist, nothing is written, because the
@@ -166,7 +165,7 @@ namespace JalviRen
 
             // The dialog result is not checked, so the returned path is whatever SelectedPath
             // holds once the dialog closes.
-            var result = foldr.ShowDialog();
+            foldr.ShowDialog();
             return foldr.SelectedPath;
         }
 

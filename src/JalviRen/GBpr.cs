@@ -3,12 +3,9 @@
  * date and an ISO-style week number whose weeks start on Monday. SetCompletaCodigo builds
  * fixed-width, zero-padded codes from a header and a text.
  */
-using Ionic.Zip;
-using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Windows;
 
 namespace JalviRen
 {
@@ -32,7 +29,7 @@ namespace JalviRen
             // Moves the date to the Thursday of its Monday-based week, with Sunday (0) counted as
             // 7, because the year holding that Thursday owns the week; a Sunday therefore moves
             // back three days.
-            date = date.AddDays(4 - (int)(diaweek == 0 ? (DayOfWeek)7 : diaweek));
+            date = date.AddDays(4 - (diaweek == DayOfWeek.Sunday ? 7 : (int)diaweek));
             int weekOfYear = cal.GetWeekOfYear(date, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
             return weekOfYear;
         }
@@ -43,8 +40,8 @@ namespace JalviRen
             // Offset from 1 January to a nearby Thursday (Sunday gives +4, Friday −1). If that
             // Thursday is in week 1, weeks are counted from it, so week 1 yields that Thursday
             // minus 3 days, which is its Monday.
-            int rt = 4 - (int)jan1.DayOfWeek;
-            DateTime firstThursday = jan1.AddDays(rt);
+            int diasajueves = 4 - (int)jan1.DayOfWeek;
+            DateTime firstThursday = jan1.AddDays(diasajueves);
             CultureInfo cul = CultureInfo.CurrentCulture;
 
             int firstWeek = cul.Calendar.GetWeekOfYear(
@@ -60,13 +57,10 @@ namespace JalviRen
         #endregion
         public static string SetCompletaCodigo(int cantidaddigitos, string cabecera, string texto)
         {
-            var ltexto = texto;
-            var ldigitos = cantidaddigitos;
-            var lcabecera = cabecera;
             string lceros = "";
             string lcodigo;
 
-            for (int i = 0; i < ldigitos; i++)
+            for (int i = 0; i < cantidaddigitos; i++)
             {
                 lceros = lceros + "0";
             }
@@ -74,7 +68,7 @@ namespace JalviRen
             // The zero string is cut so that header + zeros + text is exactly cantidaddigitos
             // long: (10, "43", "15") keeps 6 zeros and gives "4300000015". A header plus text
             // longer than cantidaddigitos makes Substring throw.
-            lcodigo = lcabecera + lceros.Substring((lcabecera.Length + ltexto.Length)) + ltexto;
+            lcodigo = cabecera + lceros.Substring(cabecera.Length + texto.Length) + texto;
 
             return lcodigo;
         }

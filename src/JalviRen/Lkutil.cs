@@ -36,9 +36,8 @@ namespace JalviRen
             var longtitulo = 0;
             var lgth_pos = 0;
             var vtitulo = "";
-            var Ntipo = tipo;
 
-            switch (Ntipo)
+            switch (tipo)
             {
                 case 90: //Tipo hora
 
@@ -179,7 +178,7 @@ namespace JalviRen
 
             //Aqui se controla los tipos de entrada 80 es el mas numerico o 89 maximo 9 numeros de enteros.
             //  OJO SOLO ADMITE TEXTBOX
-            if (Ntipo >= 80 && Ntipo <= 89) //Decimales
+            if (tipo >= 80 && tipo <= 89) //Decimales
             {
                 //tipo - 80 es decimales
                 int decimales = tipo - 80;
@@ -188,23 +187,20 @@ namespace JalviRen
                 // after a point that already has decimales digits, and so is '.' when decimales is
                 // above 0. Control keys such as backspace and separator characters such as space
                 // also go through.
-                char ldkeyc = keychar;
-                var resultado = true;
-                var lkeya = keyascii;
                 var lnumeros = "0123456789";
                 var vtittext = ((TextBox)ctrl).Text.Trim();
 
-                if (lkeya == "." && vtittext.Contains("."))
+                if (keyascii == "." && vtittext.Contains("."))
                 {
                     return true; // solo un punto
                 }
 
-                if (lkeya == "-" && vtittext.Contains("-"))
+                if (keyascii == "-" && vtittext.Contains("-"))
                 {
                     return true; // solo un menos
                 }
 
-                if (lnumeros.Contains(lkeya))
+                if (lnumeros.Contains(keyascii))
                 {
                     // A digit typed after the point is refused once it holds decimales digits.
                     var lpunto = vtittext.IndexOf(".");
@@ -213,33 +209,28 @@ namespace JalviRen
                 }
 
                 // For type 80 decimales is 0, so '.' falls through to the end and is refused.
-                if (lkeya == "." && decimales > 0)
+                if (keyascii == "." && decimales > 0)
                 {
                     return false;
                 }
 
-                if (char.IsNumber(ldkeyc))
+                if (char.IsNumber(keychar))
                 {
                     return false;
                 }
 
-                if (char.IsControl(ldkeyc))
+                if (char.IsControl(keychar))
                 {
                     return false;
                 }
 
-                if (char.IsSeparator(ldkeyc))
-                {
-                    return false;
-                }
-
-                if (char.IsNumber(ldkeyc))
+                if (char.IsSeparator(keychar))
                 {
                     return false;
                 }
 
                 // Anything else, including a first '-', reaches here and is refused with true.
-                return resultado;
+                return true;
             }
 
             // Type codes outside the listed ones refuse every key.

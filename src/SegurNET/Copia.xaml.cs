@@ -4,7 +4,6 @@ using JalviRen;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
@@ -36,7 +35,7 @@ namespace SegurNET
         private List<ListaEmpresas> lista = new List<ListaEmpresas>();
         private class AutomaticSegur
         {
-            public bool ISautomatic { get; set; } = false;
+            public bool IsAutomatic { get; set; } = false;
             public string NumEmpresa { get; set; } = "";
             public string Folderorigen { get; set; } = "";
             public string Folderdestino { get; set; } = "";
@@ -114,7 +113,7 @@ namespace SegurNET
             if (!String.IsNullOrEmpty(folderdestino))
             {
                 string dayweek = Microsoft.VisualBasic.DateAndTime.Now.DayOfWeek.ToString();
-                automaticSegur.ISautomatic = true;
+                automaticSegur.IsAutomatic = true;
                 automaticSegur.NameCopy = "AutoBackup_Empresa_" + empresa + "_" + dayweek;
                 automaticSegur.Folderorigen = folderorigen;
                 automaticSegur.Folderdestino = folderdestino;
@@ -149,14 +148,14 @@ namespace SegurNET
                     Encoding encoding = Encoding.GetEncoding("ISO-8859-1");
                     string str = File.ReadAllText(archivo.FullName, encoding);
                     string comun = archivo.Name.Substring(5, 2);
-                    bool selenum = false;
+                    bool seleccionada = false;
                     if (comun.Equals(GB.Comun))
                     {
-                        selenum = true;
+                        seleccionada = true;
                     }
                     if (!String.IsNullOrEmpty(str))
                     {
-                        lista.Add(new ListaEmpresas { Name = comun + " " + str, IsSelected = selenum });
+                        lista.Add(new ListaEmpresas { Name = comun + " " + str, IsSelected = seleccionada });
                     }
 
                 }
@@ -170,7 +169,7 @@ namespace SegurNET
 
         private async void SetHacerCopia()
         {
-            if (automaticSegur.ISautomatic)
+            if (automaticSegur.IsAutomatic)
             {
                 clFolder.Text = automaticSegur.Folderdestino;
             }
@@ -209,7 +208,7 @@ namespace SegurNET
             string carpetadatos = "";
             String folder = "";
 
-            if (!automaticSegur.ISautomatic)
+            if (!automaticSegur.IsAutomatic)
             {
                 carpetadatos = GB.Direc + "\\";
                 ficheros = Directory.GetFiles(carpetadatos);
@@ -249,7 +248,7 @@ namespace SegurNET
 
             if (namefile.Length > 0)
             {
-                if (!automaticSegur.ISautomatic)
+                if (!automaticSegur.IsAutomatic)
                 {
                     DateTime hora = System.DateTime.Now;
                     namefile = namefile + " " + hora.ToString("dd-MM-yy HH_mm_ss");
@@ -390,7 +389,7 @@ namespace SegurNET
                 spinRueda.Spin = false;
                 spinRueda.Visibility = Visibility.Hidden;
 
-                if (!automaticSegur.ISautomatic)
+                if (!automaticSegur.IsAutomatic)
                 {
                     System.Windows.MessageBox.Show(erroreszip, "Nota", MessageBoxButton.OK, MessageBoxImage.Information);
                     if (!GB.HayError)
@@ -401,7 +400,7 @@ namespace SegurNET
                 }
 
 
-                if (automaticSegur.ISautomatic)
+                if (automaticSegur.IsAutomatic)
                 {
                     if (GB.HayError)
                     {

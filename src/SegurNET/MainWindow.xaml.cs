@@ -33,9 +33,9 @@ namespace SegurNET
         {
             string lcarpeta = "", lcarpetacomun = "", lcarpetaej = "", lempresa = "";
 
-            Util _Util = (Util)Activator.CreateInstance(Type.GetTypeFromCLSID(Guid.Parse("4CFE81FB-3862-48A4-9B91-269208247499")));
+            Util util = (Util)Activator.CreateInstance(Type.GetTypeFromCLSID(Guid.Parse("4CFE81FB-3862-48A4-9B91-269208247499")));
             short empresa = 0;
-            _Util.LocalizaEMpresa(ref empresa, ref lcarpeta, ref lcarpetaej, ref lcarpetacomun, ref lempresa);
+            util.LocalizaEMpresa(ref empresa, ref lcarpeta, ref lcarpetaej, ref lcarpetacomun, ref lempresa);
 
             JalviRen.GB.Direc = lcarpeta;
             JalviRen.GB.Comun = lcarpetacomun;
